@@ -138,7 +138,7 @@ public class BuildMenu : MonoBehaviour {
         amountConboBox.SelectedIndex = saveManager.AmountIndex;
         amount = Const.AMOUNTS[saveManager.AmountIndex];
 
-        amountConboBox.OnItemSelected = OnAmountComboBoxItemSelected;
+        amountConboBox.OnItemSelected = (index) => OnAmountComboBoxItemSelected(index);
 
         // Applied once with sound off so opening the screen stays silent but the state matches the
         // selector.

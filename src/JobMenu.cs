@@ -127,7 +127,7 @@ public class JobMenu : MonoBehaviour {
         amountConboBox.SelectedIndex = saveManager.AmountIndex;
         amount = Const.AMOUNTS[saveManager.AmountIndex];
 
-        amountConboBox.OnItemSelected = OnAmountComboBoxItemSelected;
+        amountConboBox.OnItemSelected = (index) => OnAmountComboBoxItemSelected(index);
 
         OnAmountComboBoxItemSelected(saveManager.AmountIndex, false);
 
@@ -292,9 +292,7 @@ public class JobMenu : MonoBehaviour {
                         languageManager.GetTextValue("Dialog.Tutorial1_2"),
                         null,
                         (v2) => {
-                                // This writes 11, not 1, so every check for a step below 11 is
-                                // already passed afterwards.
-                                PlayerPrefs.SetInt("TUTORIAL", 11);
+                                PlayerPrefs.SetInt("TUTORIAL", 1);
                         }
                     );
                 }

@@ -119,7 +119,7 @@ public class ShopMenu : MonoBehaviour
 		amountConboBox.ItemsToDisplay = items.Length;
 		amountConboBox.SelectedIndex = saveManager.AmountIndex;
 		amount = Const.AMOUNTS[saveManager.AmountIndex];
-		amountConboBox.OnItemSelected = OnAmountComboBoxItemSelected;
+		amountConboBox.OnItemSelected = (index) => OnAmountComboBoxItemSelected(index);
 		// Applied through the handler so that the save, the amount field and the labels stay in
 		// step from the first frame.
 		OnAmountComboBoxItemSelected(saveManager.AmountIndex, false);

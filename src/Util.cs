@@ -2,8 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 
-public class Util {
-	public Util() {}
+public static class Util {
 
 	/// <summary>
 	/// Below 10000 it prints a grouped integer, then k, then m, with one decimal. 9999 gives
@@ -28,7 +27,7 @@ public class Util {
 	/// <summary>
 	/// Same as the int version, plus g from 10,000,000,000 up.
 	/// </summary>
-	public static string toString(long num) {
+	public static string toString(this long num) {
 		long n = System.Math.Abs(num);
 		if (n < 10000) 
 		{
@@ -93,7 +92,7 @@ public class Util {
 		}
 	}
 	
-	public static string toStringSimple(long num) {
+	public static string toStringSimple(this long num) {
 		long n = System.Math.Abs(num);
 		if (n < 1000) 
 		{
