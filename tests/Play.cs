@@ -38,7 +38,7 @@ public abstract class Play : IDisposable
     public void Dispose()
     {
         Player.Reset();
-        Directory.Delete(folder, true);
+        if (Directory.Exists(folder)) Directory.Delete(folder, true);
     }
 
     static int FreePort()
@@ -110,6 +110,17 @@ public abstract class Play : IDisposable
         Run("click BottomMenu." + scene + "Button", "wait 0.5");
         Assert.Equal(scene, Application.loadedLevelName);
         return Show();
+    }
+
+    /// <summary>What the game logs (stderr) while the commands run.</summary>
+    protected string Logged(params string[] lines)
+    {
+        System.IO.TextWriter before = Console.Error;
+        var log = new StringWriter();
+        Console.SetError(log);
+        try { Run(lines); }
+        finally { Console.SetError(before); }
+        return log.ToString();
     }
 
     protected static T Live<T>() where T : Component
