@@ -130,7 +130,7 @@ public class BattleTests : Play
     }
 
     [Fact]
-    public void Escape_ends_the_battle_as_lost_with_no_reward_and_the_groups_walk_home()
+    public void Escape_ends_the_battle_as_lost_with_no_reward_and_a_retry_past_the_money_cap_asks_first()
     {
         SaveManager save = Battle(20, 0f);
         Run("call BattleController.OnClickedEscapeButton");
@@ -141,7 +141,10 @@ public class BattleTests : Play
         Assert.Equal(20, save.GetBattlers()[0].Count);
         Assert.Equal(0, save.Repute);
 
+        save.Money = 95;
         Run("click ResultDialog.CloseButton", "wait 0.5", "call BattlerExpMenu.OnClickedRetryButton", "wait 0.5");
+        Assert.Contains(LanguageManager.Instance.GetTextValue("Dialog.ConfirmMoneyOver"), Show());
+        Run("click YesNoDialog.PositiveButton", "wait 0.5");
         Assert.Equal("Battle", Application.loadedLevelName);
     }
 

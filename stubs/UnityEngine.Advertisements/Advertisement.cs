@@ -28,9 +28,8 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string zoneId, ShowOptions options)
         {
-            ShowResult result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
-            Debug.Log("Advertisement: " + zoneId + " played nothing, " + result);
-            if (options != null && options.resultCallback != null) options.resultCallback(result);
+            Debug.Log("Advertisement: " + zoneId + " played nothing, Finished");
+            if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Finished);
         }
     }
 }

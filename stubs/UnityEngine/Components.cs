@@ -8,10 +8,7 @@ namespace UnityEngine
         public float angularVelocity { get; set; }
         public Vector2 centerOfMass { get; set; }
         public bool isKinematic { get; set; }
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-        {
-            if (mode == ForceMode2D.Impulse) velocity += force;
-        }
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) { }
     }
 
     public class Collider2D : Behaviour { }

@@ -198,7 +198,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { DeleteKey(key); Data.Ints[key] = value; }
         public static void SetFloat(string key, float value) { DeleteKey(key); Data.Floats[key] = value; }
         public static void SetString(string key, string value) { DeleteKey(key); Data.Strings[key] = value; }
-        public static bool HasKey(string key) { return Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key); }
         public static void DeleteKey(string key) { Data.Ints.Remove(key); Data.Floats.Remove(key); Data.Strings.Remove(key); }
 
         public static void Save()

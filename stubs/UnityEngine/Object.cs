@@ -167,7 +167,6 @@ namespace UnityEngine
             return Player.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
         }
         public void StopCoroutine(string methodName) { Player.StopCoroutines(mb => mb == this, methodName); }
-        public void StopAllCoroutines() { Player.StopCoroutines(mb => mb == this); }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
