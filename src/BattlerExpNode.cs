@@ -44,13 +44,12 @@ public class BattlerExpNode : MonoBehaviour {
         BattlerValueText.text = string.Format("{0}", Util.toString(battlerDto.Count));
         BattlerImage.sprite = SpriteManager.Instance.GetPerson(battlerDto.Id);
         BattlerNameText.text = battlerDto.Name;
+        attack = battlerDto.Attack * (saveManager.AttackBonus + saveManager.AttackTechnology + 100) / 100;
         BattlerStatusText.text = string.Format("Lv{0}(+{1}) {2}{3}",
-                Util.toString(battlerDto.Lv), Util.toString(0), languageManager.GetTextValue("Text.Barracks.Attack"), Util.toString(battlerDto.Attack));
+                Util.toString(battlerDto.Lv), Util.toString(0), languageManager.GetTextValue("Text.Barracks.Attack"), Util.toString(attack));
         BattlerNextLvText.text = string.Format(languageManager.GetTextValue("Text.Barracks.NextExp"), battlerDto.NextExp);
         // Assumes the bar's range matches Exp / 100.
         ExpBar.value = 1.0f * battlerDto.Exp / 100.0f;
-
-        attack = battlerDto.Attack * (saveManager.AttackBonus + saveManager.AttackTechnology + 100) / 100;
 
         // The direct call only creates an iterator and runs nothing; the coroutine below is what
         // animates.

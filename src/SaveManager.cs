@@ -1075,6 +1075,7 @@ public class SaveManager
         if(span.TotalDays> 1.0d)
         {
             span = new System.TimeSpan(24, 0, 0);
+            pauseTime = System.DateTime.Now - span;
         }
         // Offline progress is capped at one day: a span over 24 hours is cut to exactly 86400
         // seconds, so a long absence never pays more than a day of production or money.

@@ -98,10 +98,13 @@ public class BattleTests : Play
         Assert.Equal(109, hero.Exp);
         Assert.Equal(100, EnemyManager.Instance.getEnemyDto(1).Hp);
 
+        save.AttackBonus = 50;
+        save.GetBattlers()[1].Locked = false;
         Run("click ResultDialog.CloseButton", "wait 0.5");
         Assert.Equal("BattleResult", Application.loadedLevelName);
         screen = Until("BattlerExpMenu[0].BackButtonText: Back");
-        Assert.Contains("BattlerExpNode[0].BattlerStatusText: Lv2(+1)", screen);
+        Assert.Contains("BattlerExpNode[0].BattlerStatusText: Lv2(+1) ATK 30", screen);
+        Assert.Contains("BattlerExpNode[1].BattlerStatusText: Lv1(+0) ATK 27", screen);
         Run("call BattlerExpMenu.OnClickedBackButton", "wait 0.5");
         Assert.Equal("EnemySelect", Application.loadedLevelName);
         Assert.Contains("EnemySelectNode[1].LockedEnemyNameText: Rat", Show());

@@ -61,6 +61,7 @@ public class TownTests : Play
         Assert.Equal(7, save.Logger);
         Away(save, TimeSpan.FromDays(3));
         save.Update();
+        save.Update();
         Assert.Equal(130 + 86400, save.Food);
         Assert.Equal(100, save.Wood);
         Assert.Equal(100, save.Money);
