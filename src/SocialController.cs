@@ -17,6 +17,7 @@ public class SocialController : MonoBehaviour
 	public void Share() {
 		SingletonMonoBehaviour<DialogManager>.Instance.ShowYesNoDialog(languageManager.GetTextValue("Dialog.Text.ConfirmShare"), 
 		                                                               languageManager.GetTextValue("Dialog.ConfirmShare"), null, null, v => {
+			System.IO.File.WriteAllBytes(imagePath, Resources.Load<Texture2D>("Sprites/" + System.IO.Path.GetFileNameWithoutExtension(SHARE_IMAGE_NAME)).EncodeToPNG());
 			SocialConnector.Share(languageManager.GetTextValue("Text.Share"),
 			                      "http://apps.example/apps/yushananoni.html", 
 			                      imagePath);
@@ -32,7 +33,7 @@ public class SocialController : MonoBehaviour
 	{
 		get
 		{
-			return Application.persistentDataPath + "/Assets/Resources/Sprites/" + SHARE_IMAGE_NAME;
+			return Application.persistentDataPath + "/" + SHARE_IMAGE_NAME;
 		}
 	}
 }

@@ -215,6 +215,9 @@ public class TechnologyMenu : MonoBehaviour
 					                                       null,
 					                                       v =>
 					{
+						// Checked again on yes: the timer may have run out, or another dialog spent
+						// the gem, while this one was open.
+						if (saveManager.Gem <= 0 || saveManager.FoodTechnologyLvUpDate <= DateTime.Now) return;
 						// Setting the finish time to now makes the timer elapsed. The date is not
 						// reset to default here, so the slot stays pending until the save state is
 						// updated.
@@ -248,6 +251,7 @@ public class TechnologyMenu : MonoBehaviour
 					                                       null,
 					                                       v =>
 					{
+						if (saveManager.Gem <= 0 || saveManager.WoodTechnologyLvUpDate <= DateTime.Now) return;
 						saveManager.Gem -= 1;
 						saveManager.WoodTechnologyLvUpDate = DateTime.Now;
 						UpdateInformations();
@@ -278,6 +282,7 @@ public class TechnologyMenu : MonoBehaviour
 					                                       null,
 					                                       v =>
 					{
+						if (saveManager.Gem <= 0 || saveManager.StoneTechnologyLvUpDate <= DateTime.Now) return;
 						saveManager.Gem -= 1;
 						saveManager.StoneTechnologyLvUpDate = DateTime.Now;
 						UpdateInformations();
@@ -308,6 +313,7 @@ public class TechnologyMenu : MonoBehaviour
 					                                       null,
 					                                       v =>
 					{
+						if (saveManager.Gem <= 0 || saveManager.MoneyTechnologyLvUpDate <= DateTime.Now) return;
 						saveManager.Gem -= 1;
 						saveManager.MoneyTechnologyLvUpDate = DateTime.Now;
 						UpdateInformations();
@@ -338,6 +344,7 @@ public class TechnologyMenu : MonoBehaviour
 					                                       null,
 					                                       v =>
 					{
+						if (saveManager.Gem <= 0 || saveManager.AttackTechnologyLvUpDate <= DateTime.Now) return;
 						saveManager.Gem -= 1;
 						saveManager.AttackTechnologyLvUpDate = DateTime.Now;
 						UpdateInformations();

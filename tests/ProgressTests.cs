@@ -67,6 +67,7 @@ public class ProgressTests : Play
         Assert.True(Live<SocialController>().gameObject.activeSelf);
         string log = Logged("call SocialController.Share", "click YesNoDialog.PositiveButton");
         Assert.Contains("SocialConnector: share", log);
+        Assert.True(File.Exists(log.Substring(log.IndexOf(".html ") + 6).Split('\n')[0].Trim()), log);
         Assert.Equal(1, save.Gem);
         Assert.False(Live<SocialController>().gameObject.activeSelf);
         Run("pause");

@@ -110,6 +110,11 @@ namespace UnityEngine
         public string text { get; internal set; }
     }
     public class Sprite : Object { }
+    public class Texture2D : Object
+    {
+        internal string file;
+        public byte[] EncodeToPNG() { return File.ReadAllBytes(file); }
+    }
     public class AudioClip : Object { }
     public class AnimationClip : Object { }
     public class Material : Object { }
@@ -149,7 +154,7 @@ namespace UnityEngine
             var assets = new List<Object>();
             if (file.EndsWith(".wav")) assets.Add(new AudioClip { name = name });
             else if (!file.EndsWith(".png")) assets.Add(new TextAsset { name = name, text = File.ReadAllText(file) });
-            else if (!slices) assets.Add(new Sprite { name = name });
+            else if (!slices) assets.AddRange(new Object[] { new Sprite { name = name }, new Texture2D { name = name, file = file } });
             else
             {
                 byte[] head = new byte[24];
