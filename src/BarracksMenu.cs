@@ -91,6 +91,7 @@ public class BarracksMenu : MonoBehaviour {
             {
                 SingletonMonoBehaviour<DialogManager>.Instance.ShowYesNoDialog(null, languageManager.GetTextValue("Dialog.ConfirmUseGemForHeroUnlocked"), null, null, (v) =>
                 {
+                    if (!dto.Locked || saveManager.Gem < dto.Gem) return; // another dialog may have unlocked or spent first
                     saveManager.Gem -= dto.Gem;
 
                     dto.Locked = false;

@@ -174,6 +174,7 @@ public class ShopMenu : MonoBehaviour
 				                                       null,
 				                                       v =>
 				{
+					if (saveManager.Gem < bAmount) return; // another dialog may have spent the gems first
 					saveManager.Gem -= bAmount * 1;
 					if (saveManager.Banks * 100 <= 10000000)
 					{
