@@ -76,7 +76,7 @@ public class BattleController : SceneBaseController {
 				float percent = 1.0f * total / count;
 				// Each character gets a share of about 100 groups. Example: 30 of 120 units gives
 				// 25 groups, capped by its own count.
-				int max = Mathf.RoundToInt(percent * 100);
+				int max = Mathf.RoundToInt(percent * Const.MAX_BATTLER_COUNT);
 				
 				//割合的に１以下になってしまう場合も
 				//クリアのためには1体は必要とするか。
@@ -94,7 +94,7 @@ public class BattleController : SceneBaseController {
 			this.enemyDto = EnemyManager.Instance.getEnemyDto (enemyId);
 		} else {
 			// Without an enemy id in the intent, enemy 39 is fought.
-			this.enemyDto = EnemyManager.Instance.getEnemyDto (39);
+			this.enemyDto = EnemyManager.Instance.getEnemyDto (Const.LAST_BOSS_ID);
 		} 
 		
 		this.battlers  = new List<BattlerController>();
@@ -231,7 +231,7 @@ public class BattleController : SceneBaseController {
 			var saveManager = SaveManager.Instance;
 			// Newly clearing enemy 39 shows the all-clear dialog instead of the click sound and
 			// normal path.
-			if (this.clearFlag && this.enemyDto.Id == 39) {
+			if (this.clearFlag && this.enemyDto.Id == Const.LAST_BOSS_ID) {
 				SingletonMonoBehaviour<DialogManager>.Instance.ShowAllClearDialog(v=>{
 					var intent = gameManager.Intent;
 					intent ["EXTRA_EXP_DICTIONARY"] = battlerExpDic;

@@ -164,7 +164,7 @@ public class BattlerExpMenu : MonoBehaviour {
 
             // Asks for confirmation when the enemy's reward would take money past 100 per bank,
             // the cap the dialog warns about.
-            if (100 * saveManager.Banks < saveManager.Money + enemyDto.Money)
+            if (Const.INCREMENT_LIMIT.MONEY_OF_BANKS * saveManager.Banks < saveManager.Money + enemyDto.Money)
             {
                 SingletonMonoBehaviour<DialogManager>.Instance.ShowYesNoDialog(null,
                     SmartLocalization.LanguageManager.Instance.GetTextValue("Dialog.ConfirmMoneyOver"), null, null, (v) =>

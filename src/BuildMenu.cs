@@ -158,7 +158,7 @@ public class BuildMenu : MonoBehaviour {
             {
                 saveManager.House += houseAmount;
                 // Each house costs 50 wood: a batch of 3 takes 150.
-                saveManager.Wood -= 50 * houseAmount;
+                saveManager.Wood -= Const.Cost.HOUSE_WOOD * houseAmount;
 
                 UpdateInformations();
             }
@@ -173,7 +173,7 @@ public class BuildMenu : MonoBehaviour {
             if (FoodWareHouseAmount > 0)
             {
                 saveManager.FoodWareHouse += FoodWareHouseAmount;
-                saveManager.Wood -= 100 * FoodWareHouseAmount;
+                saveManager.Wood -= Const.Cost.FOODWAREHOUSE_WOOD * FoodWareHouseAmount;
 
                 UpdateInformations();
             }
@@ -188,7 +188,7 @@ public class BuildMenu : MonoBehaviour {
             if (WoodWareHouseAmount > 0)
             {
                 saveManager.WoodWareHouse += WoodWareHouseAmount;
-                saveManager.Wood -= 100 * WoodWareHouseAmount;
+                saveManager.Wood -= Const.Cost.WOODWAREHOUSE_WOOD * WoodWareHouseAmount;
 
                 UpdateInformations();
             }
@@ -203,7 +203,7 @@ public class BuildMenu : MonoBehaviour {
             if (StoneWareHouseAmount > 0)
             {
                 saveManager.StoneWareHouse += StoneWareHouseAmount;
-                saveManager.Wood -= 100 * StoneWareHouseAmount;
+                saveManager.Wood -= Const.Cost.STONEWAREHOUSE_WOOD * StoneWareHouseAmount;
 
                 UpdateInformations();
             }
@@ -220,8 +220,8 @@ public class BuildMenu : MonoBehaviour {
                 saveManager.Banks += banksAmount;
                 // Each barracks costs 10000 wood and 20000 stone: a batch of 2 takes 20000 wood
                 // and 40000 stone.
-                saveManager.Wood -= 10000 * banksAmount;
-                saveManager.Stone -= 20000 * banksAmount;
+                saveManager.Wood -= Const.Cost.BANKS_WOOD * banksAmount;
+                saveManager.Stone -= Const.Cost.BANKS_STONE * banksAmount;
 
                 UpdateInformations();
             }

@@ -121,7 +121,7 @@ public class EnemySelectMenu : MonoBehaviour
 
             // The check runs after adding, so the first enemy past ClearEnemyId is still listed;
             // enemy 39 also stops the list before the second round.
-            if (enemyDto.Id > saveManager.ClearEnemyId || (enemyDto.Id == 39 && saveManager.Round < 2)) break;
+            if (enemyDto.Id > saveManager.ClearEnemyId || (enemyDto.Id == Const.LAST_BOSS_ID && saveManager.Round < 2)) break;
         }
 
         if (PlayerPrefs.GetInt("TUTORIAL", 0) < 11) {

@@ -79,7 +79,7 @@ public class GameManager {
 			yield return www;
 			Debug.Log ("WWW ERROR:" + www.error);
 			retryCount++;
-		}while(www.error != null && retryCount < 5);
+		}while(www.error != null && retryCount < Const.MAX_VERSION_CONFIRM_RETRY_COUNT);
 
 		// After five failed attempts ads stay off and the server counts as unreachable.
 		if(www.error != null){
@@ -94,7 +94,7 @@ public class GameManager {
 				Debug.Log("adsVersion:" + adsVersion);
 				// Ads are enabled only when the server reports 101 or higher; a missing key reads
 				// as 0 and leaves ads off.
-				isEnabledAds = adsVersion>=101;
+				isEnabledAds = adsVersion>=Const.APP_VERSION;
 			}catch{
 				isEnabledAds = false;
 				Debug.Log("adsVersion parse error?");
@@ -198,7 +198,7 @@ public class GameManager {
 			yield return www;
 			Debug.Log ("WWW ERROR:" + www.error);
 			retryCount++;
-		}while(www.error != null && retryCount < 5);
+		}while(www.error != null && retryCount < Const.MAX_VERSION_CONFIRM_RETRY_COUNT);
 
 		if(www.error != null){
 			isEnabledAds = false;
@@ -210,7 +210,7 @@ public class GameManager {
 				SimpleJSON.JSONNode json = SimpleJSON.JSONNode.Parse(body);
 				int adsVersion = json["adsVersion"].AsInt;
 				Debug.Log("adsVersion:" + adsVersion);
-				isEnabledAds = adsVersion>=101;
+				isEnabledAds = adsVersion>=Const.APP_VERSION;
 			}catch{
 				isEnabledAds = false;
 				Debug.Log("adsVersion parse error?");

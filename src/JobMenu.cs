@@ -69,9 +69,8 @@ public class JobMenu : MonoBehaviour {
 
     void UpdateInformations()
     {
-        // Each house allows 10 people: 7 houses give a limit of 70; the 10L keeps the product in
-        // long.
-        PopulationLimitText.text = Util.toString(saveManager.House * 10L);
+        // Each house allows 10 people: 7 houses give a limit of 70.
+        PopulationLimitText.text = Util.toString(saveManager.House * Const.INCREMENT_LIMIT.POPULATION_OF_HOUSE);
         PopulationText.text = Util.toString(saveManager.Population);
         PopulationFoodText.text = string.Format("-{0}", Util.toString(saveManager.PopulationMaterialFood));
         NeetText.text = Util.toString(saveManager.Neet);

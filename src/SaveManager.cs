@@ -505,7 +505,7 @@ public class SaveManager
         }
         set {
             // Money is capped at 100 per bank; any value set above that cap is clipped silently.
-            money = System.Math.Min(value, banks * 100); ;
+            money = System.Math.Min(value, banks * Const.INCREMENT_LIMIT.MONEY_OF_BANKS); ;
         }
     }
 
@@ -680,7 +680,7 @@ public class SaveManager
             // Cost doubles every three levels because (level + 1) / 3 is integer division.
             // Example: levels 0 and 1 cost 100, levels 2 to 4 cost 200, level 5 costs 400. Setting
             // the level is the only thing that refreshes the cached cost.
-            cacheFoodTechnologyCost = (long)System.Math.Pow(2.0, (foodTechnology + 1) / 3) * 100;
+            cacheFoodTechnologyCost = (long)System.Math.Pow(2.0, (foodTechnology + 1) / 3) * Const.Cost.FOODTECH_MONEY;
         }
     }
 
@@ -691,7 +691,7 @@ public class SaveManager
         }
         set {
             woodTechnology = value;
-            cacheWoodTechnologyCost = (long)System.Math.Pow(2.0, (woodTechnology + 1) / 3) * 100;
+            cacheWoodTechnologyCost = (long)System.Math.Pow(2.0, (woodTechnology + 1) / 3) * Const.Cost.WOODTECH_MONEY;
         }
     }
 
@@ -702,7 +702,7 @@ public class SaveManager
         }
         set {
             stoneTechnology = value;
-            cacheStoneTechnologyCost = (long)System.Math.Pow(2.0, (stoneTechnology + 1) / 3) * 100;
+            cacheStoneTechnologyCost = (long)System.Math.Pow(2.0, (stoneTechnology + 1) / 3) * Const.Cost.STONETECH_MONEY;
         }
     }
 
@@ -713,7 +713,7 @@ public class SaveManager
         }
         set {
             moneyTechnology = value;
-            cacheMoneyTechnologyCost = (long)System.Math.Pow(2.0, (moneyTechnology + 1) / 3) * 100;
+            cacheMoneyTechnologyCost = (long)System.Math.Pow(2.0, (moneyTechnology + 1) / 3) * Const.Cost.MONEYTECH_MONEY;
         }
     }
 
@@ -725,7 +725,7 @@ public class SaveManager
         set {
             attackTechnology = value;
             // Same stepping as the other technologies but with a base of 10000 instead of 100.
-            cacheAttackTechnologyCost = (long)System.Math.Pow(2.0, (attackTechnology + 1) / 3) * 10000;
+            cacheAttackTechnologyCost = (long)System.Math.Pow(2.0, (attackTechnology + 1) / 3) * Const.Cost.ATTACKTECH_MONEY;
         }
     }
 
@@ -868,7 +868,7 @@ public class SaveManager
         get
         {
             // Food needed per new person rises by 1 for every 100 people, starting at 20.
-            return population / 100 + 20;
+            return population / 100 + Const.Cost.POPULATION_FOOD;
         }
     }
 
@@ -898,7 +898,7 @@ public class SaveManager
             // free housing (10 per house), and half the population with a floor of 1. Example:
             // population 5, 1 house, ample food gives min(amount, 5, 2).
             long result = System.Math.Min(amount, Food / PopulationMaterialFood);
-            result = System.Math.Min(result, House * 10 - Population);
+            result = System.Math.Min(result, House * Const.INCREMENT_LIMIT.POPULATION_OF_HOUSE - Population);
             return System.Math.Min(result, System.Math.Max(Population / 2,1));
         }
     }
@@ -948,33 +948,33 @@ public class SaveManager
     // 家の増設量
     public long HouseAmount {
         get {
-            return System.Math.Min(amount, Wood / 50);
+            return System.Math.Min(amount, Wood / Const.Cost.HOUSE_WOOD);
         }
     }
     // 食料庫の増設量
     public long FoodWareHouseAmount {
         get {
-            return System.Math.Min(amount, Wood / 100);
+            return System.Math.Min(amount, Wood / Const.Cost.FOODWAREHOUSE_WOOD);
         }
     }
     // 木材庫の増設量
     public long WoodWareHouseAmount {
         get {
-            return System.Math.Min(amount, Wood / 100);
+            return System.Math.Min(amount, Wood / Const.Cost.WOODWAREHOUSE_WOOD);
         }
     }
     // 石材庫の増設量
     public long StoneWareHouseAmount {
         get {
-            return System.Math.Min(amount, Wood / 100);
+            return System.Math.Min(amount, Wood / Const.Cost.STONEWAREHOUSE_WOOD);
         }
     }
     
     // 銀行の増設量
     public long BanksAmount {
         get {
-            long result = System.Math.Min(amount, Wood / 10000);
-            return System.Math.Min(result, Stone / 20000);
+            long result = System.Math.Min(amount, Wood / Const.Cost.BANKS_WOOD);
+            return System.Math.Min(result, Stone / Const.Cost.BANKS_STONE);
         }
     }
     
@@ -983,24 +983,24 @@ public class SaveManager
         get {
             // Room left in the storehouse is divided by 100000, so this stays 0 until the free
             // space reaches that size; it is also limited by money / 100.
-            long result = System.Math.Min(amount, (100 * foodWareHouse - food) / 100000);
-            return System.Math.Min(result, money / 100);
+            long result = System.Math.Min(amount, (Const.INCREMENT_LIMIT.FOOD_OF_FOODWAREHOUSE * foodWareHouse - food) / Const.Buy.FOOD_AMOUNT);
+            return System.Math.Min(result, money / Const.Buy.FOOD_MONEY);
         }
     }
     
     // 木材購入の購入可能量
     public long WoodBuyAmount {
         get {
-            long result = System.Math.Min(amount, (100 * woodWareHouse - wood) / 100000);
-            return System.Math.Min(result, money / 100);
+            long result = System.Math.Min(amount, (Const.INCREMENT_LIMIT.WOOD_OF_WOODWAREHOUSE * woodWareHouse - wood) / Const.Buy.WOOD_AMOUNT);
+            return System.Math.Min(result, money / Const.Buy.WOOD_MONEY);
         }
     }
     
     // 石材購入の購入可能量
     public long StoneBuyAmount {
         get {
-            long result = System.Math.Min(amount, (100 * stoneWareHouse - stone) / 100000);
-            return System.Math.Min(result, money / 100);
+            long result = System.Math.Min(amount, (Const.INCREMENT_LIMIT.STONE_OF_STONEWAREHOUSE * stoneWareHouse - stone) / Const.Buy.STONE_AMOUNT);
+            return System.Math.Min(result, money / Const.Buy.STONE_MONEY);
         }
     }
     
@@ -1011,9 +1011,9 @@ public class SaveManager
             // When money already equals the bank cap, nothing can be bought. Otherwise the result
             // is raised to at least 1 even when the remaining room is smaller than the divisor,
             // and is then limited by gem count.
-            if(100*banks==money) return 0L; 
-            long result = System.Math.Min(amount, (100 * banks - money) / 10000000);
-            return System.Math.Min(System.Math.Max(result,1), gem / 1);
+            if(Const.INCREMENT_LIMIT.MONEY_OF_BANKS*banks==money) return 0L; 
+            long result = System.Math.Min(amount, (Const.INCREMENT_LIMIT.MONEY_OF_BANKS * banks - money) / Const.Buy.MONEY_AMOUNT);
+            return System.Math.Min(System.Math.Max(result,1), gem / Const.Buy.MONEY_GEM);
         }
     }
 
@@ -1089,7 +1089,7 @@ public class SaveManager
 
             // Money accrues at 0.01 per worker per second, scaled by the percentage bonus plus
             // technology level. Example: 10 workers, 60 seconds, bonus 0, technology 0 gives 6.0.
-            moneyFloat += 0.01f * seconds * Worker * (100f + moneyBonus + moneyTechnology) / 100f;
+            moneyFloat += Const.TAX_RATE * seconds * Worker * (100f + moneyBonus + moneyTechnology) / 100f;
             // Only the whole part of moneyFloat moves into Money; the fraction stays in moneyFloat
             // and is saved with it, so small per-second gains are not dropped.
             if (moneyFloat >= 1)
@@ -1136,9 +1136,9 @@ public class SaveManager
             // Each resource gains workers * seconds * (100 + bonus + technology) / 100, floored,
             // then clamped to storehouse count * 100. Example: 3 farmers, 10 seconds, bonus 20,
             // technology 0 gives 36, capped at 100 per food storehouse.
-            food = (long)System.Math.Min(food + System.Math.Floor((farmer * seconds * (100.0d + foodBonus + foodTechnology) / 100.0d)), foodWareHouse * 100);
-            wood = (long)System.Math.Min(wood + System.Math.Floor((logger * seconds * (100.0d + woodBonus + woodTechnology) / 100.0d)), woodWareHouse * 100);
-            stone = (long)System.Math.Min(stone + System.Math.Floor((miner * seconds * (100.0d + stoneBonus + stoneTechnology) / 100.0d)), stoneWareHouse * 100);
+            food = (long)System.Math.Min(food + System.Math.Floor((farmer * seconds * (100.0d + foodBonus + foodTechnology) / 100.0d)), foodWareHouse * Const.INCREMENT_LIMIT.FOOD_OF_FOODWAREHOUSE);
+            wood = (long)System.Math.Min(wood + System.Math.Floor((logger * seconds * (100.0d + woodBonus + woodTechnology) / 100.0d)), woodWareHouse * Const.INCREMENT_LIMIT.WOOD_OF_WOODWAREHOUSE);
+            stone = (long)System.Math.Min(stone + System.Math.Floor((miner * seconds * (100.0d + stoneBonus + stoneTechnology) / 100.0d)), stoneWareHouse * Const.INCREMENT_LIMIT.STONE_OF_STONEWAREHOUSE);
         }
     }
 }

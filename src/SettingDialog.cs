@@ -41,7 +41,7 @@ public class SettingDialog: BaseDialog {
 
 		// The bonus button appears only once SaveManager's ClearEnemyId reaches 39; below that it
 		// stays hidden and gets no listener.
-		bool clear = SaveManager.Instance.ClearEnemyId >= 39;
+		bool clear = SaveManager.Instance.ClearEnemyId >= Const.LAST_BOSS_ID;
 		ClearButton.gameObject.SetActive (clear);
 		if (clear) {
 			ClearButton.onClick.AddListener(() => {

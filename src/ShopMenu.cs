@@ -66,7 +66,7 @@ public class ShopMenu : MonoBehaviour
 		MoneyBuyButtonText.text = string.Format("+{0}", Util.toStringSimple(saveManager.MoneyBuyAmount));
 		// The threshold is 10,000,000, compared against Banks scaled by 100. The sell-gem handler
 		// uses the same comparison, so change the two together.
-		if (saveManager.Banks * 100 > 10000000)
+		if (saveManager.Banks * Const.INCREMENT_LIMIT.MONEY_OF_BANKS > Const.Buy.MONEY_AMOUNT)
 		{
 			MoneyValueText.text = "+10m";
 		}
@@ -133,8 +133,8 @@ public class ShopMenu : MonoBehaviour
 			{
 				// Each unit gives 100,000 of the resource for 100 money. For example, 3 units give
 				// 300,000 food for 300 money. Money is not checked first.
-				saveManager.Food += bAmount * 100000;
-				saveManager.Money -= bAmount * 100;
+				saveManager.Food += bAmount * Const.Buy.FOOD_AMOUNT;
+				saveManager.Money -= bAmount * Const.Buy.FOOD_MONEY;
 				UpdateInformations();
 			}
 		});
@@ -144,8 +144,8 @@ public class ShopMenu : MonoBehaviour
 			var bAmount = saveManager.WoodBuyAmount;
 			if (bAmount > 0)
 			{
-				saveManager.Wood += bAmount * 100000;
-				saveManager.Money -= bAmount * 100;
+				saveManager.Wood += bAmount * Const.Buy.WOOD_AMOUNT;
+				saveManager.Money -= bAmount * Const.Buy.WOOD_MONEY;
 				UpdateInformations();
 			}
 		});
@@ -155,8 +155,8 @@ public class ShopMenu : MonoBehaviour
 			var bAmount = saveManager.StoneBuyAmount;
 			if (bAmount > 0)
 			{
-				saveManager.Stone += bAmount * 100000;
-				saveManager.Money -= bAmount * 100;
+				saveManager.Stone += bAmount * Const.Buy.STONE_AMOUNT;
+				saveManager.Money -= bAmount * Const.Buy.STONE_MONEY;
 				UpdateInformations();
 			}
 		});
@@ -175,14 +175,14 @@ public class ShopMenu : MonoBehaviour
 				                                       v =>
 				{
 					if (saveManager.Gem < bAmount) return; // another dialog may have spent the gems first
-					saveManager.Gem -= bAmount * 1;
-					if (saveManager.Banks * 100 <= 10000000)
+					saveManager.Gem -= bAmount * Const.Buy.MONEY_GEM;
+					if (saveManager.Banks * Const.INCREMENT_LIMIT.MONEY_OF_BANKS <= Const.Buy.MONEY_AMOUNT)
 					{
-						saveManager.Money = saveManager.Banks * 100;
+						saveManager.Money = saveManager.Banks * Const.INCREMENT_LIMIT.MONEY_OF_BANKS;
 					}
 					else
 					{
-						saveManager.Money += bAmount * 10000000;
+						saveManager.Money += bAmount * Const.Buy.MONEY_AMOUNT;
 					}
 					UpdateInformations();
 				});

@@ -44,16 +44,16 @@ public class TopMenu: MonoBehaviour{
         FoodText.text = Util.toString(saveManager.Food);
 		// Red only when Food equals exactly 100 per warehouse; with 3 warehouses, 300 shows red
 		// and any other amount stays white.
-		FoodText.color = saveManager.Food != saveManager.FoodWareHouse * 100 ? NormalColor : MaxColor;
+		FoodText.color = saveManager.Food != saveManager.FoodWareHouse * Const.INCREMENT_LIMIT.FOOD_OF_FOODWAREHOUSE ? NormalColor : MaxColor;
 
         WoodText.text = Util.toString(saveManager.Wood);
-		WoodText.color = saveManager.Wood != saveManager.WoodWareHouse * 100 ? NormalColor : MaxColor;
+		WoodText.color = saveManager.Wood != saveManager.WoodWareHouse * Const.INCREMENT_LIMIT.WOOD_OF_WOODWAREHOUSE ? NormalColor : MaxColor;
 
         StoneText.text = Util.toString(saveManager.Stone);
-		StoneText.color = saveManager.Stone != saveManager.StoneWareHouse * 100 ? NormalColor : MaxColor;
+		StoneText.color = saveManager.Stone != saveManager.StoneWareHouse * Const.INCREMENT_LIMIT.STONE_OF_STONEWAREHOUSE ? NormalColor : MaxColor;
 
 		GoldText.text = Util.toString(saveManager.Money);
-		GoldText.color = saveManager.Money != saveManager.Banks * 100 ? NormalColor : MaxColor;
+		GoldText.color = saveManager.Money != saveManager.Banks * Const.INCREMENT_LIMIT.MONEY_OF_BANKS ? NormalColor : MaxColor;
 
 		GemText.text = Util.toString(saveManager.Gem);
 		ReputeText.text = Util.toString(saveManager.Repute);
@@ -63,7 +63,7 @@ public class TopMenu: MonoBehaviour{
         WoodIncrementText.text = string.Format("{0}/s", Util.toString(saveManager.Logger));
 		StoneIncrementText.text = string.Format("{0}/s", Util.toString(saveManager.Miner));
 		// Income is 1% of Worker, so 250 workers show 2.5 before formatting.
-		GoldIncrementText.text = string.Format("{0}/s", Util.toString(saveManager.Worker * 0.01f));
+		GoldIncrementText.text = string.Format("{0}/s", Util.toString(saveManager.Worker * Const.TAX_RATE));
 
         // Technology and bonus are added, so 10 and 5 show "(+15%)".
         FoodTechText.text = string.Format("(+{0}%)", saveManager.FoodTechnology + saveManager.FoodBonus);
