@@ -108,16 +108,14 @@ public class BarracksMenu : MonoBehaviour {
         }
         else//開放済みなら購入
         {
-            // oldAmount and newAmount both come from dto.Amount; the combo box amount field is not
-            // used here.
-            long oldAmount =  dto.Amount;
-            long newAmount = oldAmount;
+            // newAmount comes from dto.Amount; the combo box amount field is not used here.
+            long newAmount = dto.Amount;
 
             //補充します・・・
             if (newAmount > 0)
             {
                 saveManager.Money -= dto.Money * newAmount;
-                dto.Count +=(int)newAmount;
+                dto.Count += newAmount;
                 UpdateInformations();
                 // Tutorial step 10 runs only once: the first recruit enables the enemy select
                 // button.

@@ -174,7 +174,7 @@ public class BattleController : SceneBaseController {
 	
 	private void showResultDialog(){
 		var saveManager = SaveManager.Instance;
-		var dialog = Instantiate(ResultDialogPrefab) as ResultDialog;
+		var dialog = Instantiate(ResultDialogPrefab);
 		List<BattlerDto> battlers = new List<BattlerDto>();
 		long sumRepute = 0;
 		long sumMoney = 0;
@@ -191,7 +191,7 @@ public class BattleController : SceneBaseController {
 			sumRepute = this.enemyDto.Repute;
 			// The shared enemy data's HP is refilled so the next fight starts at full health.
 			this.enemyDto.Hp = this.enemyDto.MaxHp;
-			RectTransform star = Instantiate(StarFlowerPrefab) as RectTransform;
+			RectTransform star = Instantiate(StarFlowerPrefab);
 			star.SetParent(DialogUIParent,false);
 		} else {
 			//gameover

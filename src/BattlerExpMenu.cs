@@ -145,7 +145,6 @@ public class BattlerExpMenu : MonoBehaviour {
             }
         }
 
-        SaveManager saveManager = SaveManager.Instance;
         // Retrying with no troops left shows an alert instead of starting a battle.
         long buttleCount = saveManager.GetBattlers().Sum((v) => { return v.Count; });
         if (buttleCount != 0)

@@ -51,9 +51,6 @@ public class BattlerExpNode : MonoBehaviour {
         // Assumes the bar's range matches Exp / 100.
         ExpBar.value = 1.0f * battlerDto.Exp / 100.0f;
 
-        // The direct call only creates an iterator and runs nothing; the coroutine below is what
-        // animates.
-        UpdateInformation();
         StartCoroutine(UpdateInformation());
     }
     public bool Skip

@@ -76,7 +76,6 @@ public class ExperienceManager {
 	/// </summary>
 	public LevelInfo GetLevelInfo(int lv, int exp) {
 		int mLv = lv;
-        mLv = lv;
         for (; mLv < 100; mLv++)
         {
 			exp -= expTable[mLv];

@@ -505,7 +505,7 @@ public class SaveManager
         }
         set {
             // Money is capped at 100 per bank; any value set above that cap is clipped silently.
-            money = System.Math.Min(value, banks * Const.INCREMENT_LIMIT.MONEY_OF_BANKS); ;
+            money = System.Math.Min(value, banks * Const.INCREMENT_LIMIT.MONEY_OF_BANKS);
         }
     }
 

@@ -81,8 +81,8 @@ public class TechnologyMenu : MonoBehaviour
 			// Remaining time is formatted as hours:minutes:seconds. For example, 3725 s shows as
 			// 01:02:05. Hours are not wrapped at 24, so 30 h shows as 30:00:00.
 			long totalSeconds = (long)(saveManager.FoodTechnologyLvUpDate - DateTime.Now).TotalSeconds;
-			long hours = (long)totalSeconds / 3600;
-			long minutes = (long)(totalSeconds % 3600) / 60;
+			long hours = totalSeconds / 3600;
+			long minutes = totalSeconds % 3600 / 60;
 			long seconds = totalSeconds % 60;
 			FoodButtonIcon.enabled = true;
 			FoodButtonText.text = string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
@@ -101,8 +101,8 @@ public class TechnologyMenu : MonoBehaviour
 		else
 		{
 			long totalSeconds = (long)(saveManager.WoodTechnologyLvUpDate - DateTime.Now).TotalSeconds;
-			long hours = (long)totalSeconds / 3600;
-			long minutes = (long)(totalSeconds % 3600) / 60;
+			long hours = totalSeconds / 3600;
+			long minutes = totalSeconds % 3600 / 60;
 			long seconds = totalSeconds % 60;
 			WoodButtonIcon.enabled = true;
 			WoodButtonText.text = string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
@@ -121,8 +121,8 @@ public class TechnologyMenu : MonoBehaviour
 		else
 		{
 			long totalSeconds = (long)(saveManager.StoneTechnologyLvUpDate - DateTime.Now).TotalSeconds;
-			long hours = (long)totalSeconds / 3600;
-			long minutes = (long)(totalSeconds % 3600) / 60;
+			long hours = totalSeconds / 3600;
+			long minutes = totalSeconds % 3600 / 60;
 			long seconds = totalSeconds % 60;
 			StoneButtonIcon.enabled = true;
 			StoneButtonText.text = string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
@@ -141,8 +141,8 @@ public class TechnologyMenu : MonoBehaviour
 		else
 		{
 			long totalSeconds = (long)(saveManager.MoneyTechnologyLvUpDate - DateTime.Now).TotalSeconds;
-			long hours = (long)totalSeconds / 3600;
-			long minutes = (long)(totalSeconds % 3600) / 60;
+			long hours = totalSeconds / 3600;
+			long minutes = totalSeconds % 3600 / 60;
 			long seconds = totalSeconds % 60;
 			MoneyButtonIcon.enabled = true;
 			MoneyButtonText.text = string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
@@ -161,8 +161,8 @@ public class TechnologyMenu : MonoBehaviour
 		else
 		{
 			long totalSeconds = (long)(saveManager.AttackTechnologyLvUpDate - DateTime.Now).TotalSeconds;
-			long hours = (long)totalSeconds / 3600;
-			long minutes = (long)(totalSeconds % 3600) / 60;
+			long hours = totalSeconds / 3600;
+			long minutes = totalSeconds % 3600 / 60;
 			long seconds = totalSeconds % 60;
 			AttackButtonIcon.enabled = true;
 			AttackButtonText.text = string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
