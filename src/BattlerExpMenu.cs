@@ -146,8 +146,8 @@ public class BattlerExpMenu : MonoBehaviour {
         }
 
         // Retrying with no troops left shows an alert instead of starting a battle.
-        long buttleCount = saveManager.GetBattlers().Sum((v) => { return v.Count; });
-        if (buttleCount != 0)
+        long battlerCount = saveManager.GetBattlers().Sum((v) => { return v.Count; });
+        if (battlerCount != 0)
         {
             var gm = GameManager.Instance;
             EnemyDto enemyDto;

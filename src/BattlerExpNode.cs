@@ -67,7 +67,7 @@ public class BattlerExpNode : MonoBehaviour {
     public IEnumerator UpdateInformation()
     {
         AudioManager audioManager = SingletonMonoBehaviour<AudioManager>.Instance;
-        long diray = 1;
+        long step = 1;
         float wait = 0.02f;
         long level = battlerDto.Lv;
         long oldLevel = level;
@@ -78,22 +78,22 @@ public class BattlerExpNode : MonoBehaviour {
             // steps so long gains end sooner.
             if (skipFlag)
             {
-                diray = exp;
+                step = exp;
             }else if (exp > 1000)
             {
-                diray = 15;
+                step = 15;
             } else if (exp > 200) {
-                diray = 7;
+                step = 7;
             }else if (exp > 100)
             {
-                diray = 3;
+                step = 3;
             }
             else
             {
-                diray = 1;
+                step = 1;
             }
-            exp -= diray;
-            battlerDto.Exp += diray;
+            exp -= step;
+            battlerDto.Exp += step;
             // Adding Exp can change Lv through the dto, so the level is checked each step to fire
             // the effect and recompute attack.
             if(oldLevel!= battlerDto.Lv)

@@ -168,12 +168,12 @@ public class BuildMenu : MonoBehaviour {
         {
             AudioManager.Instance.PlaySE("se_click");
 
-            long FoodWareHouseAmount = saveManager.FoodWareHouseAmount;
+            long foodWareHouseAmount = saveManager.FoodWareHouseAmount;
 
-            if (FoodWareHouseAmount > 0)
+            if (foodWareHouseAmount > 0)
             {
-                saveManager.FoodWareHouse += FoodWareHouseAmount;
-                saveManager.Wood -= Const.Cost.FOODWAREHOUSE_WOOD * FoodWareHouseAmount;
+                saveManager.FoodWareHouse += foodWareHouseAmount;
+                saveManager.Wood -= Const.Cost.FOODWAREHOUSE_WOOD * foodWareHouseAmount;
 
                 UpdateInformations();
             }
@@ -183,12 +183,12 @@ public class BuildMenu : MonoBehaviour {
         {
             AudioManager.Instance.PlaySE("se_click");
 
-            long WoodWareHouseAmount = saveManager.WoodWareHouseAmount;
+            long woodWareHouseAmount = saveManager.WoodWareHouseAmount;
 
-            if (WoodWareHouseAmount > 0)
+            if (woodWareHouseAmount > 0)
             {
-                saveManager.WoodWareHouse += WoodWareHouseAmount;
-                saveManager.Wood -= Const.Cost.WOODWAREHOUSE_WOOD * WoodWareHouseAmount;
+                saveManager.WoodWareHouse += woodWareHouseAmount;
+                saveManager.Wood -= Const.Cost.WOODWAREHOUSE_WOOD * woodWareHouseAmount;
 
                 UpdateInformations();
             }
@@ -198,12 +198,12 @@ public class BuildMenu : MonoBehaviour {
         {
             AudioManager.Instance.PlaySE("se_click");
 
-            long StoneWareHouseAmount = saveManager.StoneWareHouseAmount;
+            long stoneWareHouseAmount = saveManager.StoneWareHouseAmount;
 
-            if (StoneWareHouseAmount > 0)
+            if (stoneWareHouseAmount > 0)
             {
-                saveManager.StoneWareHouse += StoneWareHouseAmount;
-                saveManager.Wood -= Const.Cost.STONEWAREHOUSE_WOOD * StoneWareHouseAmount;
+                saveManager.StoneWareHouse += stoneWareHouseAmount;
+                saveManager.Wood -= Const.Cost.STONEWAREHOUSE_WOOD * stoneWareHouseAmount;
 
                 UpdateInformations();
             }

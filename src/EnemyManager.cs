@@ -68,9 +68,9 @@ public class EnemyManager {
 		EnemyDict = Enemys.ToDictionary( v => v.Id );
 	}
 
-	public EnemyDto getEnemyDto(int charaId) {
+	public EnemyDto getEnemyDto(int enemyId) {
 		// An unknown id throws KeyNotFoundException.
-		return EnemyDict[charaId];
+		return EnemyDict[enemyId];
 	}
 
 	public List<EnemyDto> getEnemys() {

@@ -90,7 +90,7 @@ public class SceneManager : SingletonMonoBehaviour<SceneManager> {
 			if(this.OnShowCarten != null){
 				this.OnShowCarten();
 			}
-			// Sceneanges state stays SceneChanging until DismissCarten is called from the next
+			// The scene status stays SceneChanging until DismissCarten is called from the next
 			// scene, which must happen or later changes are refused.
 			ao.allowSceneActivation = true;
 		}
